@@ -35,7 +35,7 @@ namespace torneTec.EIF.Datahandler.Configuration.Relation {
 
     private IRelationAccessor iRelCfg = null;
 
-    private IRelationAccessor iRelObjOriginal = null;
+    private IRelationAccessor iRelStatusToCfgEnt = null;
     private IRelationAccessor iRelCfgEntToStatus = null;
     private IRelationAccessor iRelStatusToOrigCfgEnt = null;
 
@@ -83,7 +83,7 @@ namespace torneTec.EIF.Datahandler.Configuration.Relation {
 
       // Resolved from the kernel access, unlike the status relations below, which come from the
       // handle's access.
-      iRelObjOriginal = kernel.DataAspect.GetRelationAccessor("torneTec_EIF_ConfigurationEntitiesTodSPACE_EIF_Cfg_StatusInverse");
+      iRelStatusToCfgEnt = kernel.DataAspect.GetRelationAccessor("torneTec_EIF_ConfigurationEntitiesTodSPACE_EIF_Cfg_StatusInverse");
       iRelCfgEntToStatus = access.DataAspect.GetRelationAccessor("torneTec_EIF_ConfigurationEntitiesTodSPACE_EIF_Cfg_Status", Handle);
       iRelStatusToOrigCfgEnt = access.DataAspect.GetRelationAccessor("torneTec_EIF_Cfg_StatusTodSPACE_EIF_ConfigurationEntitiesOrig", Handle);
 
@@ -112,18 +112,18 @@ namespace torneTec.EIF.Datahandler.Configuration.Relation {
     public override IEnumerable<Data.IObjectBase> Children(Data.IObjectBase t) {
       // An existing status link for t means a copy was already made; return it instead of cloning
       // again, so each original gets at most one copy.
-      Data.IObjectBase copy = iRelCfg.Children(t).FirstOrDefault();
-      if (copy != null) {
-        return iRelObjOriginal.Children(copy);
+      Data.IObjectBase status = iRelCfg.Children(t).FirstOrDefault();
+      if (status != null) {
+        return iRelStatusToCfgEnt.Children(status);
       }
       else if (iGenClone != null) {
         // Clone original object, generate new configurations status.
-        Data.IObjectBase objOrig = iGenClone.Generate(t);
+        Data.IObjectBase clone = iGenClone.Generate(t);
         Data.IObjectBase cfgStatus = iGenConfig.Generate();
 
         // Links the status to the clone first, then the original to the status; both links must
         // exist before recursion so the lookup at the top of this method succeeds for t.
-        iRelCfgEntToStatus.Add(cfgStatus, objOrig, null);
+        iRelCfgEntToStatus.Add(cfgStatus, clone, null);
         iRelStatusToOrigCfgEnt.Add(t, cfgStatus, null);
 
         // Map clone to desired children only, if both relations le are specified 
@@ -138,7 +138,7 @@ namespace torneTec.EIF.Datahandler.Configuration.Relation {
               // RemoveAt throws ArgumentOutOfRangeException.
               var n = siblings.IndexOf(t);
               siblings.RemoveAt(n);
-              siblings.Insert(n, objOrig);
+              siblings.Insert(n, clone);
               // The parent's copy receives the full sibling list with the clone at t's old
               // position, e.g. [a, t, b] becomes [a, clone, b], so order is kept.
               iRelChildren.Add(siblings, Next, null);
@@ -146,7 +146,7 @@ namespace torneTec.EIF.Datahandler.Configuration.Relation {
           }
         {
           System.Collections.Generic.List<Data.IObjectBase> l = new System.Collections.Generic.List<Data.IObjectBase>();
-          l.Add(objOrig);
+          l.Add(clone);
           return l;
         }
       }
