@@ -144,11 +144,7 @@ namespace torneTec.EIF.Datahandler.Configuration.Relation {
               iRelChildren.Add(siblings, Next, null);
             }
           }
-        {
-          System.Collections.Generic.List<Data.IObjectBase> l = new System.Collections.Generic.List<Data.IObjectBase>();
-          l.Add(clone);
-          return l;
-        }
+        return new System.Collections.Generic.List<Data.IObjectBase> { clone };
       }
       else {
         // Without a clone generator an original with no copy yields an empty sequence rather than
