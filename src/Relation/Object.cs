@@ -80,10 +80,10 @@ namespace torneTec.EIF.Datahandler.Configuration.Relation {
       for (int j = 0; j < i; j++) {
         // Through iRelObjCopy this may clone the child on first access, so reading children can
         // create copies and status objects.
-        Data.IObjectBase iX = iRelObjCopy.Children(l[j]).FirstOrDefault();
-        if (iX != null) {
+        Data.IObjectBase copy = iRelObjCopy.Children(l[j]).FirstOrDefault();
+        if (copy != null) {
           l.RemoveAt(j);
-          l.Insert(j, iX);
+          l.Insert(j, copy);
         }
       }
       return l;
@@ -100,13 +100,13 @@ namespace torneTec.EIF.Datahandler.Configuration.Relation {
         return Result.Error;
       }
       else {
-        var eNN = new System.Collections.Generic.List<Data.IObjectBase>();
-        foreach (Data.IObjectBase Ni in eN) {
+        var copies = new System.Collections.Generic.List<Data.IObjectBase>();
+        foreach (Data.IObjectBase item in eN) {
           // Each new child is replaced by its copy; an item with no copy adds nothing rather than
           // the original.
-          eNN.AddRange(iRelObjCopy.Children(Ni));
+          copies.AddRange(iRelObjCopy.Children(item));
         }
-        return base.Add(eNN, parent, follower);
+        return base.Add(copies, parent, follower);
       }
     }
   }
